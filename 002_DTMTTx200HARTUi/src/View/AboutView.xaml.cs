@@ -335,7 +335,7 @@ namespace DTMTTx200HART.Ui.View
 
                 // A missing package or instance info counts as a trial, so the notice shows unless
                 // a non-trial license type is actually known.
-                if (packageInfo == null || packageInfo.InstanceInfo == null || packageInfo.InstanceInfo.LicenseType == InstanceLicenseType.Trail)
+                if (packageInfo == null || packageInfo.InstanceInfo == null || packageInfo.InstanceInfo.LicenseType == LicenseType.Trial)
                     TrailLicenseStack.Visibility = System.Windows.Visibility.Visible;
             }
             _Log.Info("AboutView (-) OnLoadDeviceDetail");

@@ -5,9 +5,7 @@ using System.Windows.Threading;
 using uDTM.DataTypes;
 using uDTM.Common;
 
-using uFdiDtm.DeviceUI.Configuration;
 using uFdiDtm.DeviceUI.Model;
-using uFdiDtm.DeviceUI.View;
 using uFdiDtm.DeviceUI.ViewModel;
 
 namespace DTMTTx200HART.Ui.ViewModel.Commands
