@@ -61,12 +61,13 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
             _IdentificationDeviceName = _Resources.GetString("Res_Device_Name");
             MenuName = _Resources.GetString("Res_Navigation_Menu");
 
+            CatalogItem catalogItem = _PackageInfo == null ? null : _PackageInfo.CatalogItem;
             IdentificationHeader = new DeviceIdentificationHeaderViewModel
             {
-                DeviceName = (_PackageInfo == null || _PackageInfo.CatalogItem == null) ? string.Empty : _PackageInfo.CatalogItem.GetDeviceName(),
+                DeviceName = catalogItem == null ? string.Empty : catalogItem.GetDeviceName(),
                 Description = dtmInfo.Descriptor,
-                Vendor = (_PackageInfo == null || _PackageInfo.CatalogItem == null) ? string.Empty : _PackageInfo.CatalogItem.ManufacturerName,
-                Version = (_PackageInfo == null || _PackageInfo.CatalogItem == null) ? string.Empty : _PackageInfo.CatalogItem.Version,
+                Vendor = catalogItem == null ? string.Empty : catalogItem.ManufacturerName,
+                Version = catalogItem == null ? string.Empty : catalogItem.Version,
                 LicenseType = (_PackageInfo == null || _PackageInfo.InstanceInfo == null) ? 0 : _PackageInfo.InstanceInfo.LicenseType,
             };
 
