@@ -105,16 +105,16 @@ namespace DTMTTx200FamilyHART.Ui.View
             string serializedObject = dtmUIConnector.GetPackageInstanceInfo();
             // Returning here skips InitializeComponent, so none of the named elements exist and no
             // theme is merged.
-            if ((string.IsNullOrEmpty(serializedObject)) && (_Log != null))
+            if (string.IsNullOrEmpty(serializedObject))
             {
-                _Log.Error("DeviceUiHost::BeginLoadDeviceUI:Failed to initialize the view, PackageInstanceInfo is null or invalid");
+                _Log?.Error("DeviceUiHost::BeginLoadDeviceUI:Failed to initialize the view, PackageInstanceInfo is null or invalid");
                 return;
             }
             
             PackageInfo packageInfo = uFdiDtm.Common.Utility.DataContractSerializer<PackageInfo>.Deserialize(serializedObject);
-            if ((packageInfo == null) && (_Log != null))
+            if (packageInfo == null)
             {
-                _Log.Error("DeviceUiHost::BeginLoadDeviceUI:Failed to initialize the view, unbale to deserialize PackageInstanceInfo");
+                _Log?.Error("DeviceUiHost::BeginLoadDeviceUI:Failed to initialize the view, unbale to deserialize PackageInstanceInfo");
                 return;
             }
 
@@ -181,7 +181,7 @@ namespace DTMTTx200FamilyHART.Ui.View
             {
                 // This catches failures from theme loading, file checks and OnLoadDeviceDetail
                 // alike. Anything already filled in stays as it is.
-                _Log.Exception("AboutView::Error in loading Theme File: {ex.Message} ", e);
+                _Log?.Exception($"AboutView::Error in loading Theme File: {e.Message} ", e);
             }
         }
 
@@ -311,7 +311,7 @@ namespace DTMTTx200FamilyHART.Ui.View
             }
             
                 // This is logged whether or not dtmInfo was null.
-                _Log.Info("AboutView (-) OnLoadDeviceDetail");
+                _Log?.Info("AboutView (-) OnLoadDeviceDetail");
             
         }
 

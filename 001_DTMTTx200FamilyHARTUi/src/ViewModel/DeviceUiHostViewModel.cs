@@ -73,19 +73,22 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
 
             // The trailing backslash lets string.Format join the folder and the package id directly.
             _PackagePath = Path.Combine(_DtmInfo.AppDataPath, @"Package\");
-            string resourcePath = string.Format("{0}{1}\\Resources\\", _PackagePath, packageInfo.CatalogItem.PackageId);
-            if (File.Exists(resourcePath + "Device.ico"))
+            if (catalogItem != null)
             {
-                IdentificationHeader.DeviceIcon = resourcePath + "Device.ico";
-            }
-            // PNG wins over JPG; with neither, ManufactureIcon is left unset.
-            if (File.Exists(resourcePath + "Manufacturer.png"))
-            {
-                IdentificationHeader.ManufactureIcon = resourcePath + "Manufacturer.png";
-            }
-            else if (File.Exists(resourcePath + "Manufacturer.jpg"))
-            {
-                IdentificationHeader.ManufactureIcon = resourcePath + "Manufacturer.jpg";
+                string resourcePath = string.Format("{0}{1}\\Resources\\", _PackagePath, catalogItem.PackageId);
+                if (File.Exists(resourcePath + "Device.ico"))
+                {
+                    IdentificationHeader.DeviceIcon = resourcePath + "Device.ico";
+                }
+                // PNG wins over JPG; with neither, ManufactureIcon is left unset.
+                if (File.Exists(resourcePath + "Manufacturer.png"))
+                {
+                    IdentificationHeader.ManufactureIcon = resourcePath + "Manufacturer.png";
+                }
+                else if (File.Exists(resourcePath + "Manufacturer.jpg"))
+                {
+                    IdentificationHeader.ManufactureIcon = resourcePath + "Manufacturer.jpg";
+                }
             }
 
             Initialize((int)_DtmInfo.LanguageID);

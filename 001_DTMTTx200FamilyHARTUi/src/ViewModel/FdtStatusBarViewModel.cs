@@ -177,10 +177,10 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
         {
             set
             {
-                // Changes are ignored unless the stored status text equals
-                // CommunicationStatusConst.Connected exactly. The comparison is with the field's
-                // current text, not with the incoming value.
-                if (_CommunicationStatus == CommunicationStatusConst.Connected)
+                // Changes are ignored unless the stored status text is the localized Connected
+                // text. The comparison is with the field's current text, not with the incoming
+                // value.
+                if (_CommunicationStatus == _Resources.GetString("Res_Connected"))
                 {
                     _CommunicationInProgress = value;
                     OnPropertyChanged("CommunicationInProgress");
@@ -431,7 +431,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
             }
             else
             {
-                _Dispatcher.BeginInvoke(new Action(() => UpdateCommunicationStatus(status)));
+                _Dispatcher.BeginInvoke(new Action(() => { if (_Dispatcher != null) UpdateCommunicationStatus(status); }));
             }
         }
 
@@ -454,7 +454,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
             }
             else
             {
-                _Dispatcher.BeginInvoke(new Action(() => UpdateDtmDatasetState(state)));
+                _Dispatcher.BeginInvoke(new Action(() => { if (_Dispatcher != null) UpdateDtmDatasetState(state); }));
             }
         }
 
@@ -496,13 +496,12 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
                 else if(datasourceState.Equals("Datasetunlocked"))
                 {
                     DatasourceState = _DtmInfo.StateMachine == DTMState.DEVICE ? new BitmapImage(new Uri("pack://application:,,,/DTMTTx200FamilyHART.Ui;component/Resources/device.ico")) : new BitmapImage(new Uri("pack://application:,,,/DTMTTx200FamilyHART.Ui;component/Resources/database.ico"));
-                    // Raw text, not a resource string, unlike the other branches.
-                    DataSourceStatus = _DtmInfo.StateMachine == DTMState.DEVICE ? "Device" : "Dataset";
+                    DataSourceStatus = _DtmInfo.StateMachine == DTMState.DEVICE ? _Resources.GetString("Res_Device") : _Resources.GetString("Res_DataSet");
                 }
             }
             else
             {
-                _Dispatcher.BeginInvoke(new Action(() => UpdateDataSourceState(datasourceState)));
+                _Dispatcher.BeginInvoke(new Action(() => { if (_Dispatcher != null) UpdateDataSourceState(datasourceState); }));
             }
             
         }
@@ -561,7 +560,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
             }
             else
             {
-                _Dispatcher.BeginInvoke(new Action(() => UpdateDeviceStatus(status)));
+                _Dispatcher.BeginInvoke(new Action(() => { if (_Dispatcher != null) UpdateDeviceStatus(status); }));
             }
         }
 
@@ -572,8 +571,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
         /// <returns>Return the communication status icon.</returns>
         private ImageSource GetCommStatusIcon(string status) 
         {
-            // Disconnected, Disturbed and unknown values have no case here and get the Standby
-            // icon below.
+            // Disconnected and unknown values have no case here and get the Standby icon below.
             switch (status)
             {
                 case CommunicationStatusConst.Connected:
@@ -581,6 +579,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
                 case CommunicationStatusConst.NotConnected:
                     return new BitmapImage(new Uri("pack://application:,,,/DTMTTx200FamilyHART.Ui;component/Resources/Disconnected.ico"));
                 case CommunicationStatusConst.InvalidDevice:
+                case CommunicationStatusConst.Disturbed:
                     return new BitmapImage(new Uri("pack://application:,,,/DTMTTx200FamilyHART.Ui;component/Resources/DisconnectedDisturbed.ico"));
                 case CommunicationStatusConst.Aborted:
                     // Disconnected disturbed status icon is displayed when the communication status is Aborted
@@ -677,6 +676,11 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
                      _EditContextManager.ActiveEditContextChanged -= ActiveEditContextChanged;
                     _EditContextManager = null;
                 }
+                if (_ActiveEditContext != null)
+                {
+                    _ActiveEditContext.Changed -= OnEditContextChanged;
+                    _ActiveEditContext = null;
+                }
                 // Assigning null raises PropertyChanged, so bound images are released by the view.
                 CommStatusIcon = null;
                 ChangesInDevice = null;
@@ -686,7 +690,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
                 DatasourceState = null;
                 _DtmInfo = null;
                 // _Dispatcher is null from here on, so no Update method may be called after
-                // Dispose.
+                // Dispose; calls queued before it are skipped.
                 _Dispatcher = null;
             }
         }

@@ -92,6 +92,8 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
                 _Log.Error("ApplyCommand::Execute:not able to load editContext manager.EditContextManager is null");
                 return;
             }
+            // The callback ends the context it started on, even if another one is active by then.
+            EditContext editContext = _activeEditContext;
             // The progress view is cleared on every path: in the callback's finally, or below if
             // BeginCommit throws synchronously.
             _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;
@@ -104,7 +106,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
                     {
                         // EndCommit exceptions are logged and not rethrown, so a failed commit
                         // only shows in the log.
-                        _activeEditContext.EndCommit(asyncResult);
+                        editContext.EndCommit(asyncResult);
                     }
                     catch (Exception ex)
                     {
@@ -112,7 +114,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
                     }
                     finally
                     {
-                        _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                        editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                     }
 
                 }, null);

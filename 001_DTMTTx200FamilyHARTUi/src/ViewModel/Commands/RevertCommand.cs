@@ -91,6 +91,8 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
                 _Log.Error("RevertCommand::Execute:not able to load editContext manager.EditContextManager is null");
                 return;
             }
+            // The callback ends the context it started on, even if another one is active by then.
+            EditContext editContext = _activeEditContext;
             // Cleared again in the callback's finally, or in the catch below if BeginRevert throws
             // before returning.
             _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;
@@ -102,7 +104,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
                     {
                         // Failures are logged only; the pending changes and the command state stay
                         // as the context reports them.
-                        _activeEditContext.EndRevert(asyncResult);
+                        editContext.EndRevert(asyncResult);
                     }
                     catch (Exception ex)
                     {
@@ -110,7 +112,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
                     }
                     finally
                     {
-                        _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                        editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                     }
                 }, null);
             }
