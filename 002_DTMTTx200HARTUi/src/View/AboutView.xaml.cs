@@ -177,16 +177,16 @@ namespace DTMTTx200HART.Ui.View
             _DtmInfo = dtmInfo; _Log = log;
 
             string pkgInstanceInfo = dtmUIConnector.GetPackageInstanceInfo();
-            if (string.IsNullOrEmpty(pkgInstanceInfo) && _Log != null)
+            if (string.IsNullOrEmpty(pkgInstanceInfo))
             {
-                _Log.Error("DeviceUiHost::BeginLoadDeviceUI:Failed to initialize the view, PackageInstanceInfo is null or invalid");
+                _Log?.Error("DeviceUiHost::BeginLoadDeviceUI:Failed to initialize the view, PackageInstanceInfo is null or invalid");
                 return;
             }
 
             var packageInfo = uFdiDtm.Common.Utility.DataContractSerializer<PackageInfo>.Deserialize(pkgInstanceInfo, null);
-            if (packageInfo == null && _Log != null)
+            if (packageInfo == null)
             {
-                _Log.Error("DeviceUiHost::BeginLoadDeviceUI:Failed to initialize the view, unbale to deserialize PackageInstanceInfo");
+                _Log?.Error("DeviceUiHost::BeginLoadDeviceUI:Failed to initialize the view, unbale to deserialize PackageInstanceInfo");
                 return;
             }
 
@@ -252,7 +252,7 @@ namespace DTMTTx200HART.Ui.View
             {
                 // Failures in theme loading, icon lookup and detail filling all end here and are
                 // only logged, so the view can appear partly filled.
-                _Log.Exception("AboutView::Error in loading Theme File: {ex.Message} ", ex);
+                _Log?.Exception($"AboutView::Error in loading Theme File: {ex.Message} ", ex);
             }
         }
         #endregion Constructor
@@ -338,7 +338,7 @@ namespace DTMTTx200HART.Ui.View
                 if (packageInfo == null || packageInfo.InstanceInfo == null || packageInfo.InstanceInfo.LicenseType == LicenseType.Trial)
                     TrailLicenseStack.Visibility = System.Windows.Visibility.Visible;
             }
-            _Log.Info("AboutView (-) OnLoadDeviceDetail");
+            _Log?.Info("AboutView (-) OnLoadDeviceDetail");
         }
         #endregion
 

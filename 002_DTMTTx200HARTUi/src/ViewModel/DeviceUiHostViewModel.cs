@@ -72,19 +72,24 @@ namespace DTMTTx200HART.Ui.ViewModel
             // AppDataPath\Package\<PackageId>\Resources\Device.ico without a separator between the
             // two parts.
             _PackagePath = Path.Combine(_DtmInfo.AppDataPath, @"Package\");
-            if (File.Exists(string.Format("{0}{1}\\Resources\\Device.ico", _PackagePath, packageInfo.CatalogItem.PackageId)))
+            // Without a catalog item there is no package folder to look in, and both icons stay
+            // unset, as the header above already leaves its texts empty.
+            if (packageInfo != null && packageInfo.CatalogItem != null)
             {
-                IdentificationHeader.DeviceIcon = string.Format("{0}{1}\\Resources\\Device.ico", _PackagePath, packageInfo.CatalogItem.PackageId);
-            }
-            // A PNG manufacturer icon is preferred over a JPG one. If neither file exists,
-            // ManufactureIcon is left unset, just as DeviceIcon is when Device.ico is missing.
-            if (File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.png", _PackagePath, packageInfo.CatalogItem.PackageId)))
-            {
-                IdentificationHeader.ManufactureIcon = string.Format("{0}{1}\\Resources\\Manufacturer.png", _PackagePath, packageInfo.CatalogItem.PackageId);
-            }
-            else if (File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.jpg", _PackagePath, packageInfo.CatalogItem.PackageId)))
-            {
-                IdentificationHeader.ManufactureIcon = string.Format("{0}{1}\\Resources\\Manufacturer.jpg", _PackagePath, packageInfo.CatalogItem.PackageId);
+                if (File.Exists(string.Format("{0}{1}\\Resources\\Device.ico", _PackagePath, packageInfo.CatalogItem.PackageId)))
+                {
+                    IdentificationHeader.DeviceIcon = string.Format("{0}{1}\\Resources\\Device.ico", _PackagePath, packageInfo.CatalogItem.PackageId);
+                }
+                // A PNG manufacturer icon is preferred over a JPG one. If neither file exists,
+                // ManufactureIcon is left unset, just as DeviceIcon is when Device.ico is missing.
+                if (File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.png", _PackagePath, packageInfo.CatalogItem.PackageId)))
+                {
+                    IdentificationHeader.ManufactureIcon = string.Format("{0}{1}\\Resources\\Manufacturer.png", _PackagePath, packageInfo.CatalogItem.PackageId);
+                }
+                else if (File.Exists(string.Format("{0}{1}\\Resources\\Manufacturer.jpg", _PackagePath, packageInfo.CatalogItem.PackageId)))
+                {
+                    IdentificationHeader.ManufactureIcon = string.Format("{0}{1}\\Resources\\Manufacturer.jpg", _PackagePath, packageInfo.CatalogItem.PackageId);
+                }
             }
             // This receives the same language identifier used to choose the resource manager
             // above, so both follow the operator's language.

@@ -214,10 +214,9 @@ namespace DTMTTx200HART.Ui.ViewModel
             }
             set
             {
-                // Changes are ignored unless the stored status is exactly the Connected constant;
-                // once UpdateCommunicationStatus has replaced it with the localized Res_Connected
-                // text, this check passes only if that text equals "Connected".
-                if (_CommunicationStatus == CommunicationStatusConst.Connected)
+                // Changes are ignored unless the stored status is the localized Res_Connected
+                // text that UpdateCommunicationStatus leaves for a connected link.
+                if (_CommunicationStatus == _Resources.GetString("Res_Connected"))
                 {
                     this._CommunicationInProgress = value;
 
@@ -488,7 +487,7 @@ namespace DTMTTx200HART.Ui.ViewModel
             {
                 _Dispatcher.BeginInvoke((InvokeDelegate)delegate ()
                 {
-                    UpdateCommunicationStatus(status);
+                    if (_Dispatcher != null) UpdateCommunicationStatus(status);
                 });
             }
         }
@@ -518,7 +517,7 @@ namespace DTMTTx200HART.Ui.ViewModel
             {
                 _Dispatcher.BeginInvoke((InvokeDelegate)delegate ()
                 {
-                    UpdateDtmDatasetState(state);
+                    if (_Dispatcher != null) UpdateDtmDatasetState(state);
                 });
             }
         }
@@ -571,14 +570,12 @@ namespace DTMTTx200HART.Ui.ViewModel
                     if (_DtmInfo.StateMachine == DTMState.Connected)
                     {
                         DatasourceState = new BitmapImage(new Uri(@"pack://application:,,,/DTMTTx200HART.Ui;component/Resources/device.ico"));
-                        // These two branches set the fixed English words instead of the Res_
-                        // resources used elsewhere.
-                        DataSourceStatus = "Device";
+                        DataSourceStatus = _Resources.GetString("Res_Device");
                     }
                     else
                     {
                         DatasourceState = new BitmapImage(new Uri(@"pack://application:,,,/DTMTTx200HART.Ui;component/Resources/database.ico"));
-                        DataSourceStatus = "Dataset";
+                        DataSourceStatus = _Resources.GetString("Res_DataSet");
                     }
                 }
             }
@@ -586,7 +583,7 @@ namespace DTMTTx200HART.Ui.ViewModel
             {
                 _Dispatcher.BeginInvoke((InvokeDelegate)delegate ()
                 {
-                    UpdateDataSourceState(datasourceState);
+                    if (_Dispatcher != null) UpdateDataSourceState(datasourceState);
                 });
             }
         }
@@ -637,7 +634,7 @@ namespace DTMTTx200HART.Ui.ViewModel
             {
                 _Dispatcher.BeginInvoke((InvokeDelegate)delegate ()
                 {
-                    UpdateDeviceStatus(status);
+                    if (_Dispatcher != null) UpdateDeviceStatus(status);
                 });
             }
         }
@@ -653,8 +650,7 @@ namespace DTMTTx200HART.Ui.ViewModel
         /// <returns>image source</returns>
         private ImageSource GetCommStatusIcon(string status)
         {
-            // Disturbed has no case of its own and falls to the Standby icon, as does any unknown
-            // status.
+            // Any unknown status falls to the Standby icon.
             switch (status)
             {
                 case CommunicationStatusConst.Connected:
@@ -663,6 +659,7 @@ namespace DTMTTx200HART.Ui.ViewModel
                     return new BitmapImage(new Uri(@"pack://application:,,,/DTMTTx200HART.Ui;component/Resources/Disconnected.ico"));
                 case CommunicationStatusConst.InvalidDevice:
                 case CommunicationStatusConst.Aborted:
+                case CommunicationStatusConst.Disturbed:
                     return new BitmapImage(new Uri(@"pack://application:,,,/DTMTTx200HART.Ui;component/Resources/DisconnectedDisturbed.ico"));
                 case CommunicationStatusConst.Checking:
                 case CommunicationStatusConst.Connecting:
@@ -744,13 +741,20 @@ namespace DTMTTx200HART.Ui.ViewModel
         private void Dispose(bool isDisposable)
         {
             // Clearing the images raises PropertyChanged so bound views release them; _Dispatcher
-            // is cleared last, so any update method called after Dispose throws.
+            // is cleared last, so any update method called after Dispose throws, and calls queued
+            // before it are skipped.
             if (isDisposable == true)
             {
                 if (_EditContextManager != null)
                 {
                     _EditContextManager.ActiveEditContextChanged -= new Action<EditContext, EditContext>(ActiveEditContextChanged);
                     _EditContextManager = null;
+                }
+
+                if (_ActiveEditContext != null)
+                {
+                    _ActiveEditContext.Changed -= new Action(OnEditContextChanged);
+                    _ActiveEditContext = null;
                 }
 
                 CommStatusIcon = null;

@@ -112,6 +112,7 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
                 _Log.Error("ApplyCommand::Execute:not able to load editContext manager.EditContextManager is null");
                 return;
             }
+            EditContext editContext = _activeEditContext;
             // The progress view is cleared in the commit callback on success or failure, or in the
             // outer catch when BeginCommit itself throws.
             _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;
@@ -121,9 +122,9 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
                 {
                     try
                     {
-                        // Runs when the commit completes; the callback reads _activeEditContext
-                        // again, which may then be a different context or null.
-                        _activeEditContext.EndCommit(ar);
+                        // Runs when the commit completes, on the context the commit started on,
+                        // even if another one is active by then.
+                        editContext.EndCommit(ar);
                     }
                     catch (Exception ex)
                     {
@@ -131,7 +132,7 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
                     }
                     finally
                     {
-                        _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                        editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                     }
 
                 }, null);

@@ -103,6 +103,7 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
                 _Log.Error("RevertCommand::Execute:not able to load editContext manager.EditContextManager is null");
                 return;
             }
+            EditContext editContext = _activeEditContext;
             // The progress view is cleared in the revert callback either way, or in the outer
             // catch when BeginRevert throws.
             _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = true;
@@ -112,10 +113,9 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
                 {
                     try
                     {
-                        // The callback reads _activeEditContext again, so if the active context
-                        // changes before the revert finishes, EndRevert is called on that other
-                        // context.
-                        _activeEditContext.EndRevert(ar);
+                        // EndRevert goes to the context the revert started on, even if another
+                        // one is active by then.
+                        editContext.EndRevert(ar);
                     }
                     catch (Exception ex)
                     {
@@ -123,7 +123,7 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
                     }
                     finally
                     {
-                        _activeEditContext.DeviceUiHostViewModel.IsShowProgressView = false;
+                        editContext.DeviceUiHostViewModel.IsShowProgressView = false;
                     }
                 }, null);
             }
