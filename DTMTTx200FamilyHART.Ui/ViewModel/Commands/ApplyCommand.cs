@@ -25,13 +25,13 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
         /// <summary>
         /// editContextManager must be non-null; it is subscribed to immediately.
         /// </summary>
-        public ApplyCommand(Dispatcher dispatcher, EditContextManager editContextManager, ILogger _Log)
+        public ApplyCommand(Dispatcher dispatcher, EditContextManager editContextManager, ILogger log)
         {
             this.editContextManager = editContextManager;
             this.editContextManager.ActiveEditContextChanged += ActiveEditContextChanged;
 
             this.dispatcher = dispatcher;
-            this._Log = _Log;
+            this._Log = log;
         }
 
         private void ActiveEditContextChanged(EditContext oldContext, EditContext newContext)

@@ -14,7 +14,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
     /// </summary>
     class RevertCommand : ICommand, IDisposable
     {
-        private EditContextManager deviceUiHostViewModel;
+        private EditContextManager editContextManager;
         private Dispatcher dispatcher;
 
         private EditContext _activeEditContext;
@@ -23,16 +23,15 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
         public event EventHandler CanExecuteChanged;
        
         /// <summary>
-        /// The EditContextManager passed as deviceUiHostViewModel must be non-null; it is
-        /// subscribed to immediately.
+        /// editContextManager must be non-null; it is subscribed to immediately.
         /// </summary>
-        public RevertCommand(Dispatcher dispatcher, EditContextManager deviceUiHostViewModel, ILogger _Log)
+        public RevertCommand(Dispatcher dispatcher, EditContextManager editContextManager, ILogger log)
         {
-            this.deviceUiHostViewModel = deviceUiHostViewModel;
-            this.deviceUiHostViewModel.ActiveEditContextChanged += ActiveEditContextChanged;
+            this.editContextManager = editContextManager;
+            this.editContextManager.ActiveEditContextChanged += ActiveEditContextChanged;
 
             this.dispatcher = dispatcher;
-            this._Log = _Log;
+            this._Log = log;
         }
 
         private void ActiveEditContextChanged(EditContext oldContext, EditContext newContext)
@@ -139,10 +138,10 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel.Commands
             {
                 // The manager is released before the current context, so no new context gets
                 // attached during teardown.
-                if (deviceUiHostViewModel != null)
+                if (editContextManager != null)
                 {
-                    deviceUiHostViewModel.ActiveEditContextChanged -= ActiveEditContextChanged;
-                    deviceUiHostViewModel = null;
+                    editContextManager.ActiveEditContextChanged -= ActiveEditContextChanged;
+                    editContextManager = null;
                 }
                 if (_activeEditContext != null)
                 {

@@ -16,14 +16,14 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
     internal class ApplyCommand : ICommand, IDisposable
     {
         public event EventHandler CanExecuteChanged = null;
-        public ApplyCommand(Dispatcher dispatcher, EditContextManager editContextManager, ILogger _Log)
+        public ApplyCommand(Dispatcher dispatcher, EditContextManager editContextManager, ILogger log)
         {
             this.editContextManager = editContextManager;
             // Subscribes in the constructor, so a null editContextManager throws here; Dispose
             // must be called to remove the handler.
             this.editContextManager.ActiveEditContextChanged += new Action<EditContext, EditContext>(ActiveEditContextChanged);
             this.dispatcher = dispatcher;
-            this._Log = _Log;
+            this._Log = log;
         }
 
         #region Event Handle

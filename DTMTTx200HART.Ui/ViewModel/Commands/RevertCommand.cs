@@ -20,14 +20,14 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
         /// <summary>
         /// Initializes a new instance of the <see cref="RevertCommand"/> class.
         /// </summary>
-        public RevertCommand(Dispatcher dispatcher, EditContextManager deviceUiHostViewModel, ILogger _Log)
+        public RevertCommand(Dispatcher dispatcher, EditContextManager editContextManager, ILogger log)
         {
-            this.deviceUiHostViewModel = deviceUiHostViewModel;
+            this.editContextManager = editContextManager;
             // Subscribes in the constructor, so a null manager throws here; Dispose must be called
             // to remove the handler.
-            this.deviceUiHostViewModel.ActiveEditContextChanged += new Action<EditContext, EditContext>(ActiveEditContextChanged);
+            this.editContextManager.ActiveEditContextChanged += new Action<EditContext, EditContext>(ActiveEditContextChanged);
             this.dispatcher = dispatcher;
-            this._Log = _Log;
+            this._Log = log;
         }
         #endregion
         #region Event Handle
@@ -155,10 +155,10 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
         {
             if (isDisposable == true)
             {
-                if (deviceUiHostViewModel != null)
+                if (editContextManager != null)
                 {
-                    deviceUiHostViewModel.ActiveEditContextChanged -= new Action<EditContext, EditContext>(ActiveEditContextChanged);
-                    deviceUiHostViewModel = null;
+                    editContextManager.ActiveEditContextChanged -= new Action<EditContext, EditContext>(ActiveEditContextChanged);
+                    editContextManager = null;
                 }
                 if (_activeEditContext != null)
                 {
@@ -169,7 +169,7 @@ namespace DTMTTx200HART.Ui.ViewModel.Commands
         }
         #endregion
         #region Private Members
-        private EditContextManager deviceUiHostViewModel = null;
+        private EditContextManager editContextManager = null;
         private Dispatcher dispatcher = null;
         private EditContext _activeEditContext = null;
         private ILogger _Log = null;
