@@ -97,7 +97,7 @@ namespace DTMTTx200FamilyHART.Ui.View
         {
             // The language ID is used as a Windows culture identifier. The string table is picked
             // first because CloseText is read-only and bound from the XAML.
-            _Resources = GetResourceManger(System.Globalization.CultureInfo.GetCultureInfo((int)dtmInfo.LanguageID));
+            _Resources = GetResourceManager(System.Globalization.CultureInfo.GetCultureInfo((int)dtmInfo.LanguageID));
             _CloseText = _Resources.GetString("Res_Close");
 
             _DtmInfo = dtmInfo;
@@ -190,7 +190,7 @@ namespace DTMTTx200FamilyHART.Ui.View
         /// </summary>
         /// <param name="culture"></param>
         /// <returns></returns>
-        private System.Resources.ResourceManager GetResourceManger(System.Globalization.CultureInfo culture)
+        private System.Resources.ResourceManager GetResourceManager(System.Globalization.CultureInfo culture)
         {
             // Only these eight exact culture names have their own tables. Any other name, such as
             // "en-GB", falls back to English.

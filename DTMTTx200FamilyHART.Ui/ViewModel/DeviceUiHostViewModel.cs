@@ -52,7 +52,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
         {
             _IsNavigationPinned = true;
             _DtmInfo = dtmInfo;
-            _Resources = GetResourceManger(CultureInfo.GetCultureInfo((int)dtmInfo.LanguageID));
+            _Resources = GetResourceManager(CultureInfo.GetCultureInfo((int)dtmInfo.LanguageID));
             _ApplyText = _Resources.GetString("Res_Apply");
             _CloseText = _Resources.GetString("Res_Close");
             _RevertText = _Resources.GetString("Res_Revert");
@@ -211,7 +211,7 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
         /// <summary>
         /// Gives the string table of the culture; any culture without its own table gets English.
         /// </summary>
-        private ResourceManager GetResourceManger(CultureInfo culture)
+        private ResourceManager GetResourceManager(CultureInfo culture)
         {
             switch (culture.Name)
             {

@@ -172,7 +172,7 @@ namespace DTMTTx200HART.Ui.View
         {
             // The host's language id picks the string table. Every label, including CloseText,
             // comes from it.
-            _Resources = GetResourceManger(CultureInfo.GetCultureInfo((int)dtmInfo.LanguageID));
+            _Resources = GetResourceManager(CultureInfo.GetCultureInfo((int)dtmInfo.LanguageID));
             _CloseText = _Resources.GetString("Res_Close");
             _DtmInfo = dtmInfo; _Log = log;
 
@@ -261,7 +261,7 @@ namespace DTMTTx200HART.Ui.View
         /// Matches exact culture names only. Any other culture, such as "en-GB" or a neutral "de",
         /// falls back to the English strings.
         /// </summary>
-        private ResourceManager GetResourceManger(CultureInfo culture)
+        private ResourceManager GetResourceManager(CultureInfo culture)
         {
             if (culture.Name == "en-US")
                 return new ResourceManager("DTMTTx200HART.Ui.Resources.Strings.Resources-EN", typeof(AboutView).Assembly);

@@ -49,7 +49,7 @@ namespace DTMTTx200HART.Ui.ViewModel
             // LanguageID is cast to an Int32 culture identifier. CultureInfo.GetCultureInfo throws
             // CultureNotFoundException for an identifier it does not know, so the constructor
             // fails before any text is loaded.
-            _Resources = GetResourceManger(CultureInfo.GetCultureInfo((Int32)dtmInfo.LanguageID));
+            _Resources = GetResourceManager(CultureInfo.GetCultureInfo((Int32)dtmInfo.LanguageID));
             _ApplyText = _Resources.GetString("Res_Apply");
             _CloseText = _Resources.GetString("Res_Close");
             _RevertText = _Resources.GetString("Res_Revert");
@@ -208,7 +208,7 @@ namespace DTMTTx200HART.Ui.ViewModel
         /// </summary>
         /// <param name="culture">Culture of the reply dtm language</param>
         /// <returns></returns>
-        private ResourceManager GetResourceManger(CultureInfo culture)
+        private ResourceManager GetResourceManager(CultureInfo culture)
         {
             // Matching is on the exact culture name. A related or neutral culture such as "en-GB"
             // or "de" gets none of these branches and falls through to the English resources.

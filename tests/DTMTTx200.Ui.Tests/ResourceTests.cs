@@ -58,7 +58,7 @@ namespace DTMTTx200.Ui.Tests
         [MemberData(nameof(StringTables))]
         public void StringTableHoldsATextForEveryKeyTheCodeReads(string part, string language)
         {
-            // The same base name as GetResourceManger asks for.
+            // The same base name as GetResourceManager asks for.
             var resources = new ResourceManager(part + ".Resources.Strings.Resources-" + language, Assembly.Load(part));
 
             Assert.DoesNotContain(Keys, key => string.IsNullOrEmpty(resources.GetString(key)));
