@@ -132,7 +132,7 @@ namespace DTMTTx200FamilyHART.Ui.View
                     files = Directory.GetFiles(Path.Combine(path, @"Theme\"));
                     if (files.Count() != 0)
                     {
-                        FilePath = files.Where(package => Path.GetExtension(package).Equals(".xaml")).FirstOrDefault();
+                        FilePath = files.Where(file => Path.GetExtension(file).Equals(".xaml")).FirstOrDefault();
                         if (!string.IsNullOrEmpty(FilePath))
                         {
                             this.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri(FilePath, UriKind.Absolute) });

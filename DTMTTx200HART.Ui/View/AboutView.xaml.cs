@@ -192,9 +192,8 @@ namespace DTMTTx200HART.Ui.View
 
             try
             {
-                string[] themePath;
+                string[] themeFiles;
                 string path = string.Empty;
-                ResourceDictionary _resourceDictionary = new ResourceDictionary();
                 string fullPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 // A .xaml file in a Theme folder beside this assembly takes the place of the
                 // built-in theme. The built-in StandardTheme is used only when that folder is
@@ -202,31 +201,28 @@ namespace DTMTTx200HART.Ui.View
                 // nothing.
                 if (Directory.Exists(Path.Combine(fullPath, "Theme")))
                 {
-                    themePath = Directory.GetFiles(Path.Combine(fullPath, "Theme\\"));
-                    if (themePath.Count() != 0)
+                    themeFiles = Directory.GetFiles(Path.Combine(fullPath, "Theme\\"));
+                    if (themeFiles.Count() != 0)
                     {
                         // The extension match is case-sensitive, so ".XAML" is not picked.
                         // Directory.GetFiles gives no fixed order, so with several .xaml files the
                         // chosen one is not defined.
-                        path = themePath.Where(package => Path.GetExtension(package).Equals(".xaml")).FirstOrDefault();
+                        path = themeFiles.Where(file => Path.GetExtension(file).Equals(".xaml")).FirstOrDefault();
                         if (!string.IsNullOrEmpty(path))
                         {
-                            _resourceDictionary = new ResourceDictionary { Source = new System.Uri(path, System.UriKind.Absolute) };
-                            this.Resources.MergedDictionaries.Add(_resourceDictionary);
+                            this.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri(path, System.UriKind.Absolute) });
                         }
                     }
                     else
                     {
                         this.Resources.Clear();
-                        _resourceDictionary = new ResourceDictionary { Source = new System.Uri("pack://application:,,,/DTMTTx200HART.Ui;Component/Theme/StandardTheme.xaml", UriKind.Absolute) };
-                        this.Resources.MergedDictionaries.Add(_resourceDictionary);
+                        this.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("pack://application:,,,/DTMTTx200HART.Ui;Component/Theme/StandardTheme.xaml", UriKind.Absolute) });
                     }
                 }
                 else
                 {
                     this.Resources.Clear();
-                    _resourceDictionary = new ResourceDictionary { Source = new System.Uri("pack://application:,,,/DTMTTx200HART.Ui;Component/Theme/StandardTheme.xaml", UriKind.Absolute) };
-                    this.Resources.MergedDictionaries.Add(_resourceDictionary);
+                    this.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("pack://application:,,,/DTMTTx200HART.Ui;Component/Theme/StandardTheme.xaml", UriKind.Absolute) });
                 }
 
                 // The XAML bindings for DeviceInfoIcon and CloseText resolve against the view
