@@ -390,43 +390,43 @@ namespace DTMTTx200FamilyHART.Ui.ViewModel
                 // text, later checks compare against that localized text.
                 if (CommunicationStatus.Equals(CommunicationStatusConst.Connected))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_Connected");
+                    CommunicationStatus = _Resources.GetString("Res_Connected");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.Disconnected))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_Disconnected");
+                    CommunicationStatus = _Resources.GetString("Res_Disconnected");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.Aborted))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_Aborted");
+                    CommunicationStatus = _Resources.GetString("Res_Aborted");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.Disturbed))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_Disturbed");
+                    CommunicationStatus = _Resources.GetString("Res_Disturbed");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.InvalidDevice))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_InvalidDevice");
+                    CommunicationStatus = _Resources.GetString("Res_InvalidDevice");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.NotConnected))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_NotConnected");
+                    CommunicationStatus = _Resources.GetString("Res_NotConnected");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.Standby))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_Standby");
+                    CommunicationStatus = _Resources.GetString("Res_Standby");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.Connecting))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_Connecting");
+                    CommunicationStatus = _Resources.GetString("Res_Connecting");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.Disconnecting))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_Disconnecting");
+                    CommunicationStatus = _Resources.GetString("Res_Disconnecting");
                 }
                 if (CommunicationStatus.Equals(CommunicationStatusConst.Checking))
                 {
-                    status = CommunicationStatus = _Resources.GetString("Res_Checking");
+                    CommunicationStatus = _Resources.GetString("Res_Checking");
                 }
             }
             else
